@@ -1,7 +1,6 @@
 using System;
 using Android.App;
 using Android.Content.PM;
-using Android.Runtime;
 using Android.OS;
 using System.Linq;
 using Android.Util;
@@ -10,7 +9,6 @@ using Rg.Plugins.Popup;
 using DORRIVIK.App.Models;
 using Android.Content;
 using AndroidX.Core.App;
-using PCLCrypto;
 using System.Net.Http;
 using DORRIVIK.App.Helpers;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Application = Xamarin.Forms.Application;
 using System.Threading.Tasks;
-using static DORRIVIK.App.DORRIVIKGeneral;
 using FFImageLoading.Forms;
 using static Xamarin.Essentials.Permissions;
 using System.Security.Cryptography;

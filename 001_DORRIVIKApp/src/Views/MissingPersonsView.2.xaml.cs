@@ -1,10 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using DORRIVIK.App.Services;
 using DORRIVIK.App.Models;
-using DORRIVIK.App.CustomElements;
-using DORRIVIK.App.Util;
 
 using FFImageLoading.Forms;
 
@@ -124,6 +121,56 @@ namespace DORRIVIK.App.Views
                     CreateBoundLabel(nameof(DORRIVIKAlert.CleanDetails))
                 }
             };
+        }
+
+        /// <summary>
+        /// The alert card of the list, as RotateAndDisplay walks it: a Frame holding a Grid whose
+        /// first child is a Grid with the header Label, the visible front Grid (short card and
+        /// "More") and the hidden back Grid (full record and "Less").
+        /// </summary>
+        private object LoadDataTemplate()
+        {
+            var alertColor = (IValueConverter)Resources["AlertColorConverter"];
+            var alertTextColor = (IValueConverter)Resources["AlertTextColorConverter"];
+
+            var header = CreateBoundLabel(nameof(DORRIVIKAlert.CardHeader));
+            header.FontAttributes = FontAttributes.Bold;
+            header.HorizontalTextAlignment = TextAlignment.Center;
+            header.SetBinding(VisualElement.IsVisibleProperty, nameof(DORRIVIKAlert.IsEndangered));
+            header.SetBinding(Label.TextColorProperty, nameof(DORRIVIKAlert.IsEndangered), converter: alertTextColor);
+            header.SetBinding(VisualElement.BackgroundColorProperty, nameof(DORRIVIKAlert.IsEndangered), converter: alertColor);
+
+            var missingDate = new Label();
+            missingDate.SetBinding(Label.TextProperty, nameof(DORRIVIKAlert.MissingDate), converter: (IValueConverter)Resources["dteConverter"]);
+
+            var btnMore = new Button { Text = "More" };
+            btnMore.Clicked += BtnMore_OnClicked;
+            var front = new Grid();
+            front.Children.Add(CreatePersonImage(), 0, 0);
+            front.Children.Add(CreateBoundLabel(nameof(DORRIVIKAlert.FullName)), 0, 1);
+            front.Children.Add(CreateBoundLabel(nameof(DORRIVIKAlert.Location)), 0, 2);
+            front.Children.Add(missingDate, 0, 3);
+            front.Children.Add(btnMore, 0, 4);
+
+            var btnLess = new Button { Text = "Less" };
+            btnLess.Clicked += BtnLess_OnClicked;
+            var back = new Grid { IsVisible = false };
+            back.Children.Add(CreateAlertDetailsView(), 0, 0);
+            back.Children.Add(btnLess, 0, 1);
+
+            var card = new Grid();
+            card.Children.Add(header, 0, 0);
+            card.Children.Add(front, 0, 1);
+            card.Children.Add(back, 0, 1);
+
+            var frame = new Frame
+            {
+                Margin = 10,
+                BackgroundColor = (Color)Application.Current.Resources["CardBgColor"],
+                Content = new Grid { Children = { card } }
+            };
+            frame.SetBinding(Frame.BorderColorProperty, nameof(DORRIVIKAlert.IsEndangered), converter: alertColor);
+            return frame;
         }
     }
 }

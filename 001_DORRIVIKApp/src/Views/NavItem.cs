@@ -1,4 +1,3 @@
-using DORRIVIK.App.Services;
 using Xamarin.Forms;
 using DORRIVIK.App.Models;
 using DORRIVIK.App.Views;

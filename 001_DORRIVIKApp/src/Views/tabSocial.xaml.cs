@@ -1,6 +1,5 @@
 using DORRIVIK.App.Helpers;
 using DORRIVIK.App.ViewModels;
-using DORRIVIK.App.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
