@@ -6,6 +6,8 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using DORRIVIK.App.Droid;
+using DORRIVIK.App.ViewModels;
+using DORRIVIK.App.Views;
 using StandInServer;
 using Xamarin.Forms;
 using Xunit;
@@ -31,7 +33,7 @@ namespace DORRIVIK.App.Tests
             Directory.CreateDirectory(Path.Combine(Feeds, "dynalink"));
             Feed("weather", "{'Wthr':{'WthrIcon':'https://weather.example/sun.png','CurrentTemp':'72°F'}}");
             Feed("bulletin", "{'Message':'Road closed','Uri':'https://news.example/closure'}");
-            Feed("news", News(Article("1", "https://img.example/1.jpg"), Article("2", ""), Article("3", "https://img.example/3.jpg"), Article("4", "https://img.example/4.jpg")));
+            Feed("news", SampleNews);
             Feed("careers", "{'Root':[{'JobOpenings':[{'PositionTitle':'Deputy','PostDates':'Nov 1','Salary':'$50k','JobApplyUrl':'https://jobs.example/apply/1','JobDescription':'<p>Patrol</p>'},{'PositionTitle':'Clerk'}]}]}");
             Feed("alerts", "{'Root':[{'Alerts':[" +
                 "{'DocumentId':'1','FullName':'Ann Old','MissingDate':'2026-09-01','IsEndangered':true}," +
@@ -44,6 +46,9 @@ namespace DORRIVIK.App.Tests
             Environment.SetEnvironmentVariable("DORRIVIK_NH_CONNECTION", Connection(Key));
             Environment.SetEnvironmentVariable("DORRIVIK_ANDROID_DATA", Data);
         }
+
+        public static readonly string SampleNews =
+            News(Article("1", "https://img.example/1.jpg"), Article("2", ""), Article("3", "https://img.example/3.jpg"), Article("4", "https://img.example/4.jpg"));
 
         public static string Connection(string key) =>
             $"Endpoint={Server?.BaseUrl};SharedAccessKeyName=DefaultListenSharedAccessSignature;SharedAccessKey={key}";
@@ -95,6 +100,34 @@ namespace DORRIVIK.App.Tests
             {
                 gesture.SendTapped(view);
             }
+        }
+
+        /// <summary>Taps the view whose tap gesture carries this command parameter (a link).</summary>
+        public static void TapOn(Element root, string parameter) =>
+            Tap(Find<View>(root, v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(g => Equals(g.CommandParameter, parameter))));
+
+        /// <summary>Home's round phone button (the website button beside it carries its link).</summary>
+        public static void TapPhoneButton() =>
+            Tap(Find<Frame>(Nav.RootPage, f => f.CornerRadius == 30 && f.GestureRecognizers.OfType<TapGestureRecognizer>().All(g => g.CommandParameter == null)));
+
+        public static HomeViewModel HomeModel => (HomeViewModel)Nav.RootPage.BindingContext;
+
+        /// <summary>One of Home's three tabs: 0 home, 1 law enforcement, 2 media.</summary>
+        public static ContentView Tab(int index) =>
+            ((IList<ContentView>)((HomeView)Nav.RootPage).FindByName<CarouselView>("cvContent").ItemsSource)[index];
+
+        public static void TapTile(ContentView tab, string text) => Tap(Find<Image>(Find<NavButtonView>(tab, n => n.NavText == text)));
+
+        public static Page Modal => Nav.Navigation.ModalStack.Last();
+
+        public static string WebUrl => ((UrlWebViewSource)((WebWrapView)Top).FindByName<WebView>("wwView").Source).Url;
+
+        /// <summary>A card of a list, built from the list's item template for one item.</summary>
+        public static View Card(Element page, object item)
+        {
+            var card = (View)Find<CollectionView>(page).ItemTemplate.CreateContent();
+            card.BindingContext = item;
+            return card;
         }
 
         public static void Click(Element root, string text) => ((IButtonController)Find<Button>(root, b => b.Text == text)).SendClicked();
