@@ -11,6 +11,7 @@ using Android.Content;
 using AndroidX.Core.App;
 using System.Net.Http;
 using DORRIVIK.App.Helpers;
+using DORRIVIK.App.ViewModels;
 using Newtonsoft.Json;
 using System.Text;
 using System.Threading.Tasks;
@@ -209,6 +210,7 @@ namespace DORRIVIK.App.Droid
             // Every notification uses id 0, so each new message replaces the one already shown
             // instead of stacking.
             notificationManager.Notify(0, notificationBuilder.Build());
+            SettingsViewModel.SaveMessage(messageTitle, messageBody);
             Log.Debug(TAG, "End SendNotification");
         }
 
@@ -270,10 +272,9 @@ namespace DORRIVIK.App.Droid
                     settings["__pushChannel"] = token;
 
                     di.installationId = settings["__NHInstallationId"].ToString();
-                    // The stored tags were saved as one comma-joined string, so on this path the
-                    // installation carries a single tag "NEWS,ALERTS,OTHER" rather than three
-                    // separate tags.
-                    di.tags = new string[] { settings["__NHTags"].ToString() };
+                    // The stored tags were saved as one comma-joined string, so they are split back
+                    // into separate tags.
+                    di.tags = settings["__NHTags"].ToString().Split(',');
                     di.platform = "gcm";
                     di.pushChannel = token;
                     installationId = di.installationId;

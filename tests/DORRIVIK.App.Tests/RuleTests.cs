@@ -40,6 +40,30 @@ namespace DORRIVIK.App.Tests
         }
 
         [Fact]
+        public void ConnectionStringGivesAnEndpointEndingInSlashWithSbTurnedIntoHttps()
+        {
+            var hub = new ConnectionStringUtility("Endpoint=sb://ns.servicebus.windows.net;SharedAccessKeyName=Listen;SharedAccessKey=a2V5==");
+
+            Assert.Equal("https://ns.servicebus.windows.net/", hub.Endpoint);
+            Assert.Equal(("Listen", "a2V5=="), (hub.SasKeyName, hub.SasKeyValue));
+            Assert.Equal("http://127.0.0.1:5080/", new ConnectionStringUtility("Endpoint=http://127.0.0.1:5080/;SharedAccessKeyName=a;SharedAccessKey=b").Endpoint);
+        }
+
+        [Fact]
+        public void SettingsSwitchesFollowTheStoredTagsAndAreAllOnWithoutThem()
+        {
+            Droid.Start();
+            var properties = Xamarin.Forms.Application.Current.Properties;
+            properties.Remove("__NHTags");
+            var none = new SettingsViewModel();
+            properties["__NHTags"] = "ALERTS";
+            var alerts = new SettingsViewModel();
+
+            Assert.Equal((true, true, true), (none.NewsSwitch, none.AlertsSwitch, none.OtherSwitch));
+            Assert.Equal((false, true, false), (alerts.NewsSwitch, alerts.AlertsSwitch, alerts.OtherSwitch));
+        }
+
+        [Fact]
         public void EmptyLinkOpensNothing()
         {
             Droid.Start();
