@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using DORRIVIK.App.Droid;
@@ -94,7 +95,9 @@ namespace DORRIVIK.App.Tests
         {
             StartFresh();
             new MyFirebaseMessagingService().OnNewToken("token-1");
-            Droid.WaitFor(() => Directory.Exists(Path.Combine(Droid.Data, "files")));
+            var files = Path.Combine(Droid.Data, "files");
+            Droid.WaitFor(() => Directory.Exists(files) && Directory.EnumerateFiles(files).Any());
+            Thread.Sleep(200);
 
             Droid.Start();
             var id = (string)Stored["__NHInstallationId"];
@@ -145,11 +148,14 @@ namespace DORRIVIK.App.Tests
             var page = (SettingsView)Droid.Top;
             Assert.True(page.FindByName<CheckBox>("swType1").IsChecked && page.FindByName<CheckBox>("swType3").IsChecked);
             page.FindByName<CheckBox>("swType2").IsChecked = false;
-            await WithHubKey("d3Jvbmc=", async () =>
+            var refused = Droid.Server.Requests.Count(r => r.EndsWith(" 401"));
+            await WithHubKey("d3Jvbmc=", () =>
             {
                 Droid.Click(page, "Update");
-                await Task.Delay(500);
+                return Task.CompletedTask;
             });
+            Droid.WaitFor(() => Droid.Server.Requests.Count(r => r.EndsWith(" 401")) > refused);
+            Thread.Sleep(200);
             Assert.Same(page, Droid.Top);
             Assert.Equal("NEWS,ALERTS,OTHER", Stored["__NHTags"]);
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using DORRIVIK.App.ViewModels;
 using DORRIVIK.App.Views;
 using Rg.Plugins.Popup;
@@ -356,13 +357,13 @@ namespace DORRIVIK.App.Tests
         }
 
         [Fact]
-        public void MissionPageShowsItsBundledImage()
+        public async Task MissionPageShowsItsBundledImage()
         {
             Droid.Start();
             Droid.TapTile(Droid.Tab(0), "Mission Statement");
 
             var source = (StreamImageSource)Droid.Find<Image>(Droid.Top).Source;
-            using (var stream = source.Stream(CancellationToken.None).Result)
+            using (var stream = await source.Stream(CancellationToken.None))
             {
                 Assert.True(stream.Length > 0);
             }
