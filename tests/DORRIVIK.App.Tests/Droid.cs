@@ -34,7 +34,7 @@ namespace DORRIVIK.App.Tests
             Feed("weather", "{'Wthr':{'WthrIcon':'https://weather.example/sun.png','CurrentTemp':'72°F'}}");
             Feed("bulletin", "{'Message':'Road closed','Uri':'https://news.example/closure'}");
             Feed("news", SampleNews);
-            Feed("careers", "{'Root':[{'JobOpenings':[{'PositionTitle':'Deputy','PostDates':'Nov 1','Salary':'$50k','JobApplyUrl':'https://jobs.example/apply/1','JobDescription':'<p>Patrol</p>'},{'PositionTitle':'Clerk'}]}]}");
+            Feed("careers", SampleCareers);
             Feed("alerts", "{'Root':[{'Alerts':[" +
                 "{'DocumentId':'1','FullName':'Ann Old','MissingDate':'2026-09-01','IsEndangered':true}," +
                 "{'DocumentId':'2','FullName':'Bo Found','MissingDate':'2026-12-01','IsFound':true}," +
@@ -49,6 +49,9 @@ namespace DORRIVIK.App.Tests
 
         public static readonly string SampleNews =
             News(Article("1", "https://img.example/1.jpg"), Article("2", ""), Article("3", "https://img.example/3.jpg"), Article("4", "https://img.example/4.jpg"));
+
+        public const string SampleCareers =
+            "{'Root':[{'JobOpenings':[{'PositionTitle':'Deputy','PostDates':'Nov 1','Salary':'$50k','JobApplyUrl':'https://jobs.example/apply/1','JobDescription':'<p>Patrol</p>'},{'PositionTitle':'Clerk'}]}]}";
 
         public static string Connection(string key) =>
             $"Endpoint={Server?.BaseUrl};SharedAccessKeyName=DefaultListenSharedAccessSignature;SharedAccessKey={key}";

@@ -302,7 +302,7 @@ namespace DORRIVIK.App.Tests
             }
             finally
             {
-                Droid.Feed("careers", "{'Root':[{'JobOpenings':[{'PositionTitle':'Deputy','Salary':'$50k','JobApplyUrl':'https://jobs.example/apply/1'},{'PositionTitle':'Clerk'}]}]}");
+                Droid.Feed("careers", Droid.SampleCareers);
             }
         }
 
