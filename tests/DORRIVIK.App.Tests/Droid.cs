@@ -33,8 +33,8 @@ namespace DORRIVIK.App.Tests
             Directory.CreateDirectory(Path.Combine(Feeds, "dynalink"));
             Feed("weather", "{'Wthr':{'WthrIcon':'https://weather.example/sun.png','CurrentTemp':'72°F'}}");
             Feed("bulletin", "{'Message':'Road closed','Uri':'https://news.example/closure'}");
-            Feed("news", SampleNews);
-            Feed("careers", SampleCareers);
+            Feed("news", News(Article("1", "https://img.example/1.jpg"), Article("2", ""), Article("3", "https://img.example/3.jpg"), Article("4", "https://img.example/4.jpg")));
+            Feed("careers", "{'Root':[{'JobOpenings':[{'PositionTitle':'Deputy','PostDates':'Nov 1','Salary':'$50k','JobApplyUrl':'https://jobs.example/apply/1','JobDescription':'<p>Patrol</p>'},{'PositionTitle':'Clerk'}]}]}");
             Feed("alerts", "{'Root':[{'Alerts':[" +
                 "{'DocumentId':'1','FullName':'Ann Old','MissingDate':'2026-09-01','IsEndangered':true}," +
                 "{'DocumentId':'2','FullName':'Bo Found','MissingDate':'2026-12-01','IsFound':true}," +
@@ -47,16 +47,26 @@ namespace DORRIVIK.App.Tests
             Environment.SetEnvironmentVariable("DORRIVIK_ANDROID_DATA", Data);
         }
 
-        public static readonly string SampleNews =
-            News(Article("1", "https://img.example/1.jpg"), Article("2", ""), Article("3", "https://img.example/3.jpg"), Article("4", "https://img.example/4.jpg"));
-
-        public const string SampleCareers =
-            "{'Root':[{'JobOpenings':[{'PositionTitle':'Deputy','PostDates':'Nov 1','Salary':'$50k','JobApplyUrl':'https://jobs.example/apply/1','JobDescription':'<p>Patrol</p>'},{'PositionTitle':'Clerk'}]}]}";
-
         public static string Connection(string key) =>
             $"Endpoint={Server?.BaseUrl};SharedAccessKeyName=DefaultListenSharedAccessSignature;SharedAccessKey={key}";
 
         public static void Feed(string name, string json) => File.WriteAllText(Path.Combine(Feeds, name + ".json"), json.Replace('\'', '"'));
+
+        /// <summary>Serves another feed while the action runs, then the one it replaced.</summary>
+        public static void WithFeed(string name, string json, Action action)
+        {
+            var file = Path.Combine(Feeds, name + ".json");
+            var original = File.ReadAllText(file);
+            Feed(name, json);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                File.WriteAllText(file, original);
+            }
+        }
 
         public static string Article(string n, string image) =>
             $"{{'PressReleaseTitle':'Title {n}','PressReleaseSummary':'<p>Summary&amp;{n}</p>','PressReleaseText':'<p>Read <a href=\\'https://x.example\\'>more</a></p>'," +

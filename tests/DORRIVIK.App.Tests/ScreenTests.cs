@@ -198,41 +198,28 @@ namespace DORRIVIK.App.Tests
             Droid.Click(card, "More");
             Assert.Same(news.CurrentNews[0], ((NewsDetailViewModel)Droid.Modal.BindingContext).CurrentRelease);
 
-            Droid.Feed("news", Droid.News(Droid.Article("5", "")));
-            try
+            Droid.WithFeed("news", Droid.News(Droid.Article("5", "")), () =>
             {
                 news.RefreshCommand.Execute(null);
                 Droid.WaitFor(() => news.CurrentNews.Count == 1 && news.CurrentNews[0].Title == "Title 5");
-            }
-            finally
-            {
-                Droid.Feed("news", Droid.SampleNews);
-            }
+            });
         }
 
         [Fact]
         public void NewsMalformedImageAddressIsLoggedAndLaterArticlesKeepWhatTheyHad()
         {
-            Droid.Feed("news", Droid.News(Droid.Article("1", "https://img.example/1.jpg"), Droid.Article("2", "not an address"), Droid.Article("3", "")));
-            try
+            NewsViewModel news = null;
+            var log = Droid.Printed(() => Droid.WithFeed("news", Droid.News(Droid.Article("1", "https://img.example/1.jpg"), Droid.Article("2", "not an address"), Droid.Article("3", "")), () =>
             {
-                NewsViewModel news = null;
-                var log = Droid.Printed(() =>
-                {
-                    Droid.Start("news");
-                    news = (NewsViewModel)Droid.Top.BindingContext;
-                    Droid.WaitFor(() => !news.IsBusy && news.CurrentNews.Count == 3);
-                });
+                Droid.Start("news");
+                news = (NewsViewModel)Droid.Top.BindingContext;
+                Droid.WaitFor(() => !news.IsBusy && news.CurrentNews.Count == 3);
+            }));
 
-                Assert.Contains("UriFormatException", log);
-                Assert.NotNull(news.CurrentNews[0].NewsImage);
-                Assert.Null(news.CurrentNews[2].NewsImage);
-                Assert.Null(news.CurrentNews[2].CleanDescription);
-            }
-            finally
-            {
-                Droid.Feed("news", Droid.SampleNews);
-            }
+            Assert.Contains("UriFormatException", log);
+            Assert.NotNull(news.CurrentNews[0].NewsImage);
+            Assert.Null(news.CurrentNews[2].NewsImage);
+            Assert.Null(news.CurrentNews[2].CleanDescription);
         }
 
         [Fact]
@@ -294,16 +281,11 @@ namespace DORRIVIK.App.Tests
             Droid.Click(Droid.Modal, "Close");
             Assert.Empty(Droid.Nav.Navigation.ModalStack);
 
-            Droid.Feed("careers", "{'Root':[{'JobOpenings':[{'PositionTitle':'Dispatcher'}]}]}");
-            try
+            Droid.WithFeed("careers", "{'Root':[{'JobOpenings':[{'PositionTitle':'Dispatcher'}]}]}", () =>
             {
                 jobs.RefreshData.Execute(null);
                 Droid.WaitFor(() => jobs.Openings.Count == 1);
-            }
-            finally
-            {
-                Droid.Feed("careers", Droid.SampleCareers);
-            }
+            });
         }
 
         [Fact]
