@@ -141,8 +141,8 @@ namespace DORRIVIK.App.Droid
         public const string TAG = "DORRIVIK_Debug";
 
         NotificationHub hub;
-        // typeCode is a field, so a value read from an earlier message stays set and is attached
-        // to later notifications that carry no "type-code".
+        // typeCode is a field, so it is cleared at the start of each message; one that carries no
+        // "type-code" opens no section.
         string typeCode = string.Empty;
 
         public override void OnMessageReceived(RemoteMessage message)
@@ -151,6 +151,7 @@ namespace DORRIVIK.App.Droid
             Log.Debug(TAG, "From: " + message.From);
             var messageBody = "";
             var title = "";
+            typeCode = string.Empty;
 
             base.OnMessageReceived(message);
             if(message.GetNotification() != null)
@@ -194,9 +195,9 @@ namespace DORRIVIK.App.Droid
                 intent.PutExtra("type-code", typeCode);
             }
 
-            // Request code 0 with OneShot means all notifications share one pending intent slot;
-            // once tapped it cannot fire again.
-            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
+            // Request code 0 means all notifications share one pending intent slot, so UpdateCurrent
+            // puts this message's extras on it; with OneShot, once tapped it cannot fire again.
+            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             var notificationBuilder = new NotificationCompat.Builder(this, MainActivity.CHANNEL_ID)
                                       .SetContentTitle(messageTitle)
@@ -231,8 +232,8 @@ namespace DORRIVIK.App.Droid
 
             Android.Util.Log.Info(TAG, "Hub created.");
             // Registration runs off the calling thread; exceptions thrown inside it, including the
-            // rethrow below, are not observed by this method.
-            Task.Run(() => ManageAzureDeviceInstallation(token));
+            // rethrow below, are logged when it fails.
+            Task.Run(() => ManageAzureDeviceInstallation(token)).ContinueWith(t => Android.Util.Log.Error(TAG, $"Registration failed: {t.Exception}"), TaskContinuationOptions.OnlyOnFaulted);
         }
 
 
@@ -240,8 +241,13 @@ namespace DORRIVIK.App.Droid
         {
             string installationId = null;
             DeviceInstallation di = new DeviceInstallation();
-            // Needs the shared Forms application to be running; a token arriving while
-            // Application.Current is null fails here.
+            // A token can arrive while the app's user interface is not running; Forms is then
+            // started with a plain application, which reads and saves the same stored properties.
+            if (Xamarin.Forms.Application.Current == null)
+            {
+                Xamarin.Forms.Forms.Init(this, null);
+                Xamarin.Forms.Application.Current = new Xamarin.Forms.Application();
+            }
             var settings = Xamarin.Forms.Application.Current.Properties;
             Android.Util.Log.Info(TAG, "Begin Azure installation");
 

@@ -230,6 +230,7 @@ namespace Android.App
     [Flags]
     public enum PendingIntentFlags
     {
+        UpdateCurrent = 0x08000000,
         OneShot = 0x40000000
     }
 
@@ -238,11 +239,16 @@ namespace Android.App
     /// </summary>
     public class PendingIntent
     {
+        // The system's pending intents not yet canceled.
+        static readonly List<PendingIntent> Active = new List<PendingIntent>();
+
+        readonly int requestCode;
         readonly PendingIntentFlags flags;
         bool canceled;
 
-        PendingIntent(Intent intent, PendingIntentFlags flags)
+        PendingIntent(int requestCode, Intent intent, PendingIntentFlags flags)
         {
+            this.requestCode = requestCode;
             Intent = intent;
             this.flags = flags;
         }
@@ -252,9 +258,27 @@ namespace Android.App
         /// </summary>
         public Intent Intent { get; }
 
+        /// <summary>
+        /// As on Android, a live pending intent with the same request code, target and flags is handed out again with
+        /// its own extras, unless UpdateCurrent replaces them with the new intent's.
+        /// </summary>
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent(intent, flags);
+            var kept = flags & ~PendingIntentFlags.UpdateCurrent;
+            lock (Active)
+            {
+                var existing = Active.FirstOrDefault(p => p.requestCode == requestCode && p.Intent.Component == intent.Component && p.flags == kept);
+                if (existing == null)
+                {
+                    existing = new PendingIntent(requestCode, intent, kept);
+                    Active.Add(existing);
+                }
+                else if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                {
+                    existing.Intent.ReplaceExtras(intent);
+                }
+                return existing;
+            }
         }
 
         /// <summary>
@@ -270,6 +294,13 @@ namespace Android.App
                     throw new CanceledException();
                 }
                 canceled = flags.HasFlag(PendingIntentFlags.OneShot);
+            }
+            if (canceled)
+            {
+                lock (Active)
+                {
+                    Active.Remove(this);
+                }
             }
 
             var running = Activity.Running;

@@ -84,6 +84,14 @@ namespace Android.Content
             return this;
         }
 
+        /// <summary>
+        /// Takes the other intent's extras in place of its own.
+        /// </summary>
+        internal void ReplaceExtras(Intent src)
+        {
+            extras = src.extras;
+        }
+
         public Intent AddFlags(ActivityFlags flags)
         {
             Flags |= flags;

@@ -21,14 +21,14 @@ namespace DORRIVIK.App.Tests
     /// <summary>Push messages, notification taps, hub registration and Settings, from the Android head.</summary>
     public class PushTests
     {
-        static void Receive(string title, string body, string typeCode = null)
+        static void Receive(string title, string body, string typeCode = null, MyFirebaseMessagingService service = null)
         {
             var data = new Dictionary<string, string>();
             if (typeCode != null)
             {
                 data["type-code"] = typeCode;
             }
-            new MyFirebaseMessagingService().OnMessageReceived(new RemoteMessage(data, title == null ? null : new RemoteMessage.Notification(title, body)));
+            (service ?? new MyFirebaseMessagingService()).OnMessageReceived(new RemoteMessage(data, title == null ? null : new RemoteMessage.Notification(title, body)));
         }
 
         /// <summary>A fresh install: nothing in the app's property store, then the app started.</summary>
@@ -75,6 +75,12 @@ namespace DORRIVIK.App.Tests
 
             new MyFirebaseMessagingService().OnMessageReceived(new RemoteMessage(new Dictionary<string, string> { ["body"] = "Data only" }));
             Assert.Equal("Data only", Assert.Single(manager.GetActiveNotifications()).Notification.Extras.GetString(Notification.ExtraText));
+
+            // Firebase hands every message to the same service.
+            var service = new MyFirebaseMessagingService();
+            Receive("Storm", "Roads closed", "NEWS", service);
+            Receive("Fair", "Roads open", null, service);
+            Assert.Null(Assert.Single(manager.GetActiveNotifications()).Notification.ContentIntent.Intent.Extras?.GetString("type-code"));
         }
 
         [Fact]
@@ -88,6 +94,12 @@ namespace DORRIVIK.App.Tests
             Assert.IsType<HomeView>(Droid.Nav.RootPage);
             Assert.IsType<NewsView>(Droid.Top);
             Assert.Throws<PendingIntent.CanceledException>(() => tap.Send());
+
+            // A second message before the first is tapped: its notification opens its own section.
+            Receive("Missing", "New alert", "ALERTS");
+            Receive("Update", "Another release", "NEWS");
+            NotificationManager.FromContext(activity).GetActiveNotifications().Single().Notification.ContentIntent.Send();
+            Assert.IsType<NewsView>(Droid.Top);
         }
 
         [Fact]
@@ -110,6 +122,11 @@ namespace DORRIVIK.App.Tests
             Assert.Equal(id, Stored["__NHInstallationId"]);
             Assert.Equal("token-2", AtHub(id).pushChannel);
             Assert.Equal(new[] { "NEWS", "ALERTS", "OTHER" }, AtHub(id).tags);
+
+            // A token while the app's user interface is not running updates the same installation.
+            Application.Current = null;
+            await new MyFirebaseMessagingService().ManageAzureDeviceInstallation("token-3");
+            Assert.Equal("token-3", AtHub(id).pushChannel);
         }
 
         [Fact]

@@ -198,28 +198,32 @@ namespace DORRIVIK.App.Tests
             Droid.Click(card, "More");
             Assert.Same(news.CurrentNews[0], ((NewsDetailViewModel)Droid.Modal.BindingContext).CurrentRelease);
 
+            var busyWhenLoaded = false;
+            news.PropertyChanged += (sender, e) => busyWhenLoaded = e.PropertyName == nameof(news.CurrentNews) ? news.IsBusy : busyWhenLoaded;
             Droid.WithFeed("news", Droid.News(Droid.Article("5", "")), () =>
             {
                 news.RefreshCommand.Execute(null);
                 Droid.WaitFor(() => news.CurrentNews.Count == 1 && news.CurrentNews[0].Title == "Title 5");
             });
+            Assert.True(busyWhenLoaded);
+            Droid.WaitFor(() => !news.IsBusy);
         }
 
         [Fact]
-        public void NewsMalformedImageAddressIsLoggedAndLaterArticlesKeepWhatTheyHad()
+        public void NewsMalformedImageAddressGetsTheDefaultImageAndLaterArticlesArePrepared()
         {
             NewsViewModel news = null;
-            var log = Droid.Printed(() => Droid.WithFeed("news", Droid.News(Droid.Article("1", "https://img.example/1.jpg"), Droid.Article("2", "not an address"), Droid.Article("3", "")), () =>
+            Droid.WithFeed("news", Droid.News(Droid.Article("1", "https://img.example/1.jpg"), Droid.Article("2", "not an address"), Droid.Article("3", "")), () =>
             {
                 Droid.Start("news");
                 news = (NewsViewModel)Droid.Top.BindingContext;
                 Droid.WaitFor(() => !news.IsBusy && news.CurrentNews.Count == 3);
-            }));
+            });
 
-            Assert.Contains("UriFormatException", log);
-            Assert.NotNull(news.CurrentNews[0].NewsImage);
-            Assert.Null(news.CurrentNews[2].NewsImage);
-            Assert.Null(news.CurrentNews[2].CleanDescription);
+            Assert.IsType<UriImageSource>(news.CurrentNews[0].NewsImage);
+            Assert.IsType<StreamImageSource>(news.CurrentNews[1].NewsImage);
+            Assert.IsType<StreamImageSource>(news.CurrentNews[2].NewsImage);
+            Assert.Equal("Summary&3", news.CurrentNews[2].CleanDescription);
         }
 
         [Fact]
@@ -285,6 +289,14 @@ namespace DORRIVIK.App.Tests
             {
                 jobs.RefreshData.Execute(null);
                 Droid.WaitFor(() => jobs.Openings.Count == 1);
+            });
+
+            // A feed that can't be read stops the spinner.
+            Droid.WithFeed("careers", "{}", () =>
+            {
+                Droid.TapTile(Droid.Tab(0), "Join DORRIVIK");
+                var failed = (JobsViewModel)Droid.Top.BindingContext;
+                Droid.WaitFor(() => !failed.IsBusy);
             });
         }
 

@@ -263,11 +263,9 @@ namespace DORRIVIK.App.ViewModels
                
                 foreach(var item in CurrentNews)
                 {
-                    if(!String.IsNullOrEmpty(item.ArticleImageUri))
+                    // A missing or malformed image address gets the bundled default image.
+                    if(Uri.TryCreate(item.ArticleImageUri, UriKind.Absolute, out var uri))
                     {
-                        // new Uri throws on a malformed address, which aborts the whole loop into
-                        // the catch and leaves the slides unbuilt.
-                        var uri = new Uri(item.ArticleImageUri);
                         var src = new UriImageSource
                         {                            
                             Uri = uri,
@@ -299,10 +297,12 @@ namespace DORRIVIK.App.ViewModels
         }
 
         /// <summary>
-        /// Fires every 5000 ms, repeating, on a thread-pool thread rather than the UI thread.
+        /// Fires every 5000 ms, repeating, on a thread-pool thread rather than the UI thread; the
+        /// timer of an earlier home view model is stopped first.
         /// </summary>
         private void SetTimer()
         {
+            cvTimer?.Dispose();
             cvTimer = new Timer(5000);
             cvTimer.Elapsed += CvTimer_Elapsed;
             cvTimer.AutoReset = true;
@@ -329,7 +329,7 @@ namespace DORRIVIK.App.ViewModels
 
         private void CvTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            GetNextSlide();
+            Device.BeginInvokeOnMainThread(GetNextSlide);
         }
 
         private async void GetNewsDetail(PressRelease pr)

@@ -28,8 +28,7 @@ namespace DORRIVIK.App.ViewModels
             }
         }
         /// <summary>
-        /// The feed loads in the background, and IsBusy clears only on success, so a failed load
-        /// leaves the busy state set.
+        /// The feed loads in the background, and IsBusy clears once it succeeds or fails.
         /// </summary>
         public JobsViewModel()
         {
@@ -49,12 +48,12 @@ namespace DORRIVIK.App.ViewModels
                 // Only the first root element is read; an empty Root throws into the catch, which
                 // leaves Openings as it was.
                 Openings = result.Root[0].JobOpenings.ToList();
-                IsBusy = false;
             }
             catch(Exception ex)
             {
                 Console.WriteLine(ex);
             }
+            IsBusy = false;
         }
         /// <summary>
         /// Starts a reload and returns at once, without waiting for it to finish.

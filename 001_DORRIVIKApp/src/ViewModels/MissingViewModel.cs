@@ -42,8 +42,7 @@ namespace DORRIVIK.App.ViewModels
 
 
         /// <summary>
-        /// GetFeedAsync returns at its first await, so IsBusy is cleared right away instead of
-        /// after the load completes.
+        /// Online, GetFeedAsync clears IsBusy once the load completes; offline it is cleared at once.
         /// </summary>
         public MissingViewModel()
         {
@@ -53,7 +52,10 @@ namespace DORRIVIK.App.ViewModels
             {
                 GetFeedAsync();
             }
-            IsBusy = false;
+            else
+            {
+                IsBusy = false;
+            }
         }
        private async void GetFeedAsync()
         {

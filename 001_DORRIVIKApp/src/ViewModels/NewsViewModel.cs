@@ -33,7 +33,7 @@ namespace DORRIVIK.App.ViewModels
         {
             CurrentNews = new List<PressRelease>(); //clear out
             IsBusy = true;
-            GetFeedAsync();
+            _ = GetFeedAsync();
             GetNewsDetailCommand = new Command<PressRelease>(GetNewsDetail);
 
         }
@@ -54,8 +54,7 @@ namespace DORRIVIK.App.ViewModels
         }
 
         /// <summary>
-        /// Task.Run only starts the async void load, so IsBusy returns to false before the data
-        /// arrives; GetFeedAsync clears it again once it finishes.
+        /// The load is awaited on the calling thread, so IsBusy stays set until the data arrives.
         /// </summary>
         public Command RefreshCommand
         {
@@ -64,10 +63,7 @@ namespace DORRIVIK.App.ViewModels
                 return new Command(async () =>
                 {
                     IsBusy = true;
-                    await Task.Run(() =>
-                    {
-                        GetFeedAsync();
-                    });
+                    await GetFeedAsync();
                     IsBusy = false;
                 });
             }
@@ -77,7 +73,7 @@ namespace DORRIVIK.App.ViewModels
         /// Same per-article image and description preparation as the home rotator, over the full
         /// list with no limit of three.
         /// </summary>
-        private async void GetFeedAsync()
+        private async Task GetFeedAsync()
         {
             try
             {
@@ -88,11 +84,9 @@ namespace DORRIVIK.App.ViewModels
                 
                 foreach(var item in CurrentNews)
                 {
-                    if (!String.IsNullOrEmpty(item.ArticleImageUri))
+                    // A missing or malformed image address gets the bundled default image.
+                    if (Uri.TryCreate(item.ArticleImageUri, UriKind.Absolute, out var uri))
                     {
-                        // A malformed image address throws here and the catch leaves items after
-                        // it without an image or clean text.
-                        var uri = new Uri(item.ArticleImageUri);
                         var src = new UriImageSource
                         {
                             Uri = uri,
