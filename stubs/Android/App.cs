@@ -294,12 +294,12 @@ namespace Android.App
                     throw new CanceledException();
                 }
                 canceled = flags.HasFlag(PendingIntentFlags.OneShot);
-            }
-            if (canceled)
-            {
-                lock (Active)
+                if (canceled)
                 {
-                    Active.Remove(this);
+                    lock (Active)
+                    {
+                        Active.Remove(this);
+                    }
                 }
             }
 
