@@ -80,15 +80,15 @@ namespace DORRIVIK.App.Views
             // The lookups assume a fixed card template: a Frame holding a Grid, whose first child
             // is a Grid with one Label and exactly one visible and one hidden Grid.
             var hdr = grd.Children.First(x => x.GetType() == typeof(Label)) as Label;
-            var curParent = grd.Children.First(x => x.IsVisible && x.GetType() == typeof(Grid)) as Grid;
-            var hiddnGrid = grd.Children.First(x => !x.IsVisible && x.GetType() == typeof(Grid)) as Grid;
+            var visibleGrid = grd.Children.First(x => x.IsVisible && x.GetType() == typeof(Grid)) as Grid;
+            var hiddenGrid = grd.Children.First(x => !x.IsVisible && x.GetType() == typeof(Grid)) as Grid;
             
             // Shrinking first hides the swap of the two grids, which happens while the card is at
             // half size.
             await frm.ScaleTo(.5, 300, Easing.Linear);
 
-            hiddnGrid.IsVisible = true;
-            curParent.IsVisible = false;
+            hiddenGrid.IsVisible = true;
+            visibleGrid.IsVisible = false;
 
             if (viewIndex == 1)
             {

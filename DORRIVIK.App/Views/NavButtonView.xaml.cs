@@ -11,7 +11,7 @@ namespace DORRIVIK.App.Views
         /// The XAML binds to "NavImage" by name, so this propertyName must match the CLR property
         /// it backs.
         /// </summary>
-        public static readonly BindableProperty ImageProperty = BindableProperty.Create(
+        public static readonly BindableProperty NavImageProperty = BindableProperty.Create(
             propertyName: "NavImage",
             returnType: typeof(object),
             declaringType: typeof(NavButtonView),
@@ -20,7 +20,7 @@ namespace DORRIVIK.App.Views
 		/// <summary>
 		/// The label binds to "NavText", so renaming this propertyName breaks the caption binding.
 		/// </summary>
-		public static readonly BindableProperty TextProperty = BindableProperty.Create(
+		public static readonly BindableProperty NavTextProperty = BindableProperty.Create(
 			propertyName: "NavText",
 			returnType: typeof(string),
 			declaringType: typeof(NavButtonView),
@@ -37,10 +37,10 @@ namespace DORRIVIK.App.Views
             defaultValue: default(ICommand));
 
         /// <summary>
-        /// The tap gesture binds to "CommandParameter", so this name must not follow the field
-        /// name.
+        /// The tap gesture binds to "CommandParameter", so this propertyName must stay
+        /// "CommandParameter".
         /// </summary>
-        public static readonly BindableProperty CmdParameterProperty = BindableProperty.Create(
+        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(
             propertyName: "CommandParameter",
             returnType: typeof(object),
             declaringType: typeof(NavButtonView),
@@ -48,20 +48,20 @@ namespace DORRIVIK.App.Views
 
         public object NavImage
         {
-            get { return (object)GetValue(ImageProperty); }
+            get { return GetValue(NavImageProperty); }
             set
             {
-                SetValue(ImageProperty, value);
+                SetValue(NavImageProperty, value);
                 OnPropertyChanged(nameof(NavImage));
             }
         }
 
 		public string NavText
 		{
-			get { return (string)GetValue(TextProperty); }
+			get { return (string)GetValue(NavTextProperty); }
 			set
 			{
-				SetValue(TextProperty, value);
+				SetValue(NavTextProperty, value);
 				OnPropertyChanged(nameof(NavText));
 			}
 		}
@@ -74,8 +74,8 @@ namespace DORRIVIK.App.Views
 
         public object CommandParameter
         {
-            get { return (object)GetValue(CmdParameterProperty); }
-            set { SetValue(CmdParameterProperty, value); }
+            get { return GetValue(CommandParameterProperty); }
+            set { SetValue(CommandParameterProperty, value); }
         }
 
         public NavButtonView()

@@ -48,12 +48,12 @@ namespace DORRIVIK.App.Views
             // The casts assume the button sits two StackLayouts deep inside a Frame; any other
             // nesting throws InvalidCastException.
             var curStack = (StackLayout)target.Parent;
-            var s = (StackLayout)curStack.Parent;
-            var frm = (Frame)s.Parent;
-            var hiddnStack = (StackLayout)s.Children[viewIndex];
+            var cardStack = (StackLayout)curStack.Parent;
+            var frm = (Frame)cardStack.Parent;
+            var hiddenStack = (StackLayout)cardStack.Children[viewIndex];
 
             await frm.ScaleTo(0.5, 300, Easing.Linear);
-            hiddnStack.IsVisible = true;
+            hiddenStack.IsVisible = true;
             curStack.IsVisible = false;
 
             // Index 1 flips the card to its back face at 180 degrees, and any other index turns it
