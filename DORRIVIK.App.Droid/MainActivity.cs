@@ -63,7 +63,7 @@ namespace DORRIVIK.App.Droid
             CreateNotificationChannel();
 
             // API 28 added display cutout modes; content is kept out of the cutout area.
-            if ((int)Build.VERSION.SdkInt >= 28)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.P)
                 Window.Attributes.LayoutInDisplayCutoutMode = LayoutInDisplayCutoutMode.Never;
 
             Xamarin.Forms.Forms.Init(this, savedInstanceState);
@@ -76,7 +76,7 @@ namespace DORRIVIK.App.Droid
         private void CreateNotificationChannel()
         {
             // Notification channels exist only from API 26; older versions post without one.
-            if ((int)Build.VERSION.SdkInt < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }
@@ -326,10 +326,8 @@ namespace DORRIVIK.App.Droid
             // Append the required API version.
             var apiVersion = "api-version=2015-04";
 
-            var r = connectionSaSUtil.Endpoint + hubName + "/" + relativeUri + apiVersion;
-            Android.Util.Log.Info(TAG, "Install uri: " + r);
-
             string targetUri = connectionSaSUtil.Endpoint + hubName + "/" + relativeUri + apiVersion;
+            Android.Util.Log.Info(TAG, "Install uri: " + targetUri);
 
             // Get the Sas token using the Shared Key (on the Connection String) and the target Uri.
             string sasToken = connectionSaSUtil.CreateToken(targetUri);

@@ -113,11 +113,10 @@ namespace DORRIVIK.App.ViewModels
             }
             else
             {
-                var blank = new BulletinMessage
+                CurrentMessage = new BulletinMessage
                 {
                     Message = "No internet connection found."
                 };
-                CurrentMessage = blank;
             }
             
             InitRotator();
@@ -231,16 +230,14 @@ namespace DORRIVIK.App.ViewModels
         private void CreateSlideList()
         {
             var list = new List<SlideItem>();
-            var filtlist = CurrentNews.Take(3);
-            foreach (var pr in filtlist)
+            foreach (var pr in CurrentNews.Take(3))
             {
-                var s = new SlideItem
+                list.Add(new SlideItem
                 {
                     ImgSource = pr.NewsImage,
                     Title = pr.Title,
                     ReleaseInfo = pr
-                };
-                list.Add(s);
+                });
             }
             if (list.Any())
             {
@@ -266,13 +263,12 @@ namespace DORRIVIK.App.ViewModels
                     // A missing or malformed image address gets the bundled default image.
                     if(Uri.TryCreate(item.ArticleImageUri, UriKind.Absolute, out var uri))
                     {
-                        var src = new UriImageSource
+                        item.NewsImage = new UriImageSource
                         {                            
                             Uri = uri,
                             CachingEnabled = true,
                             CacheValidity = new TimeSpan(5000)
-                        };                                
-                        item.NewsImage = src;
+                        };
                     }
                     else
                     {

@@ -87,13 +87,12 @@ namespace DORRIVIK.App.ViewModels
                     // A missing or malformed image address gets the bundled default image.
                     if (Uri.TryCreate(item.ArticleImageUri, UriKind.Absolute, out var uri))
                     {
-                        var src = new UriImageSource
+                        item.NewsImage = new UriImageSource
                         {
                             Uri = uri,
                             CachingEnabled = true,
                             CacheValidity = new TimeSpan(5000)
-                        };                        
-                        item.NewsImage = src;
+                        };
                     }
                     else
                     {

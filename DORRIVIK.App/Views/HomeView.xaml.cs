@@ -27,8 +27,6 @@ namespace DORRIVIK.App.Views
             DeviceDisplay.MainDisplayInfoChanged += DeviceDisplay_MainDisplayInfoChanged;
             _lastOrientation = DeviceDisplay.MainDisplayInfo.Orientation;
           
-            var mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
-            var deviceType = DeviceInfo.Idiom;
             // Item order sets the tab indices used by the tap handlers: 0 is home, 1 is law
             // enforcement, 2 is media.
             cvContent.ItemsSource = new System.Collections.ObjectModel.ObservableCollection<ContentView>()
@@ -53,7 +51,6 @@ namespace DORRIVIK.App.Views
         void ResizeImage(Image myImage)
         {
             var displayInfo = DeviceDisplay.MainDisplayInfo;
-            var screenSize = new Size(displayInfo.Width, displayInfo.Height);
             double sizeRequest = 0.18;
             if(DeviceInfo.Idiom == DeviceIdiom.Tablet)
             {
@@ -61,8 +58,7 @@ namespace DORRIVIK.App.Views
             }
             if(_lastOrientation == DisplayOrientation.Portrait)
             {
-                var LandSize = displayInfo.Height * sizeRequest;
-                myImage.WidthRequest = LandSize;
+                myImage.WidthRequest = displayInfo.Height * sizeRequest;
                 myImage.HeightRequest = -1;
             }
             else
@@ -78,7 +74,6 @@ namespace DORRIVIK.App.Views
         public bool IsInternetAvailable()
         {
             var current = Connectivity.NetworkAccess;
-            var profiles = Connectivity.ConnectionProfiles;
             // Unknown counts as offline, so only a reported connection returns true.
             if (current == NetworkAccess.None || current == NetworkAccess.Unknown)
             {
@@ -91,13 +86,9 @@ namespace DORRIVIK.App.Views
             base.OnAppearing();          
         }
        
-        /// <summary>
-        /// The delay is in milliseconds despite the parameter name; 2000 waits two seconds before
-        /// the action runs.
-        /// </summary>
-        protected async Task WaitAndExecute(int sec, Action actionToExecute)
+        protected async Task WaitAndExecute(int milliseconds, Action actionToExecute)
         {
-            await Task.Delay(sec);
+            await Task.Delay(milliseconds);
             actionToExecute.Invoke();
         }
 
@@ -143,7 +134,6 @@ namespace DORRIVIK.App.Views
 
         private void CvContent_OnCurrentItemChanged(object sender, CurrentItemChangedEventArgs e)
         {
-            var currentObj = (ContentView)cvContent.CurrentItem;
             // The header grid has exactly three columns, one per item of cvContent, so column i
             // marks tab i; adding a tab means changing this bound and the XAML together.
             for (int i = 0; i < 3; i++)

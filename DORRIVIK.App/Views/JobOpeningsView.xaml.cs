@@ -11,8 +11,7 @@ namespace DORRIVIK.App.Views
 		/// Assumes the app's MainPage is a NavigationPage; a different root page makes these casts
 		/// throw when this view is constructed.
 		/// </summary>
-		public 
-        JobOpeningsView()
+		public JobOpeningsView()
         {
             // Must run first so XAML resources and the JobsViewModel binding context exist before
             // the bar colors are applied.
